@@ -614,9 +614,8 @@ public class Manager : MonoBehaviour
 
         if (BonusPanel.activeSelf)
         {
-            // ADTime is whole seconds, shown as minutes:seconds. For example, 125 gives "2:5"; the
-            // seconds are not zero padded.
-            BonusText.text = (myChar.ADTime / 60) + ":" + (myChar.ADTime % 60);
+            // ADTime is whole seconds, shown as minutes:seconds. For example, 125 gives "2:05".
+            BonusText.text = (myChar.ADTime / 60) + ":" + (myChar.ADTime % 60).ToString("00");
             if (myChar.flagAD)
             {
                 BonusPanel.SetActive(false);
@@ -2556,6 +2555,7 @@ public class Manager : MonoBehaviour
                 else
                 {
                     PetList.SetActive(true);
+                    TileList.SetActive(false);
                     CharacterList.SetActive(false);
                     OptionList.SetActive(false);
                     Logo.SetActive(false);
@@ -2758,18 +2758,22 @@ public class Manager : MonoBehaviour
             case "Tile1_Btn":
                 myChar.blockType = 1;
                 Display();
+                TileSelect(); myChar.SaveBlockType();
                 break;
             case "Tile2_Btn":
                 myChar.blockType = 2;
                 Display();
+                TileSelect(); myChar.SaveBlockType();
                 break;
             case "Tile3_Btn":
                 myChar.blockType = 3;
                 Display();
+                TileSelect(); myChar.SaveBlockType();
                 break;
             case "Tile4_Btn":
                 myChar.blockType = 4;
                 Display();
+                TileSelect(); myChar.SaveBlockType();
                 break;
             case "3BlockBtn":
                 // Leaving Fog mode removes any fog left over.
