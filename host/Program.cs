@@ -19,6 +19,7 @@ public static class Host
         Social.Reset();
         GoogleManager.Instance = new GoogleManager();
         Purchaser.Instance = new Purchaser();
+        SecurityPlayerPrefs.UserID = SecurityPlayerPrefs.UserName = string.Empty;
         RegisterAssets();
         Engine.RegisterScene("Main", BuildScene);
         Engine.RegisterScene("LogoScene", BuildScene);

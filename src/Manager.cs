@@ -1365,6 +1365,20 @@ public class Manager : MonoBehaviour
     /// </summary>
     public void GameEnd()
     {
+        // The score is blockCount - 1. The mode and character bests are updated before they are
+        // reported and the end texts read them.
+        if (blockCount - 1 > myChar.ModeBestScore[(int)myChar.Mode])
+        {
+            myChar.ModeBestScore[(int)myChar.Mode] = blockCount - 1;
+            myChar.SaveBestScore((int)myChar.Mode);
+        }
+
+        if (blockCount - 1 > myChar.CharacterBestScore[myChar.CharacterNum - 1])
+        {
+            myChar.CharacterBestScore[myChar.CharacterNum - 1] = blockCount - 1;
+            myChar.SaveCharacterBestScore(myChar.CharacterNum - 1);
+        }
+
         GoogleManager.Instance.ReportScore((long)myChar.ModeBestScore[0], "YOUR_LEADERBOARD_ID_1", (bool success) =>
         {
         });
@@ -1395,20 +1409,6 @@ public class Manager : MonoBehaviour
         PlaySound(effectSound[3]);
         if (!myChar.isMute)
             Sound.Stop();
-
-        // The score is blockCount - 1. The mode and character bests are updated before the end
-        // texts read them.
-        if (blockCount - 1 > myChar.ModeBestScore[(int)myChar.Mode])
-        {
-            myChar.ModeBestScore[(int)myChar.Mode] = blockCount - 1;
-            myChar.SaveBestScore((int)myChar.Mode);
-        }
-
-        if (blockCount - 1 > myChar.CharacterBestScore[myChar.CharacterNum - 1])
-        {
-            myChar.CharacterBestScore[myChar.CharacterNum - 1] = blockCount - 1;
-            myChar.SaveCharacterBestScore(myChar.CharacterNum - 1);
-        }
 
         iTween.ScaleFrom(EndPanel.transform.FindChild("EndMenu").gameObject, new Vector3(0.9f, 0.9f, 0), 0.3f);
         EndScoreText.text = (blockCount - 1).ToString();

@@ -1,5 +1,6 @@
 // Stand-in for the platform's sign-in, cloud save and leaderboard service: no real service. Sign-in goes
-// through the Social stand-in; the cloud slot of an account is a file under the data folder.
+// through the Social stand-in; the cloud slot of an account is a file under the data folder, and a load
+// replaces every PlayerPrefs entry with the slot's.
 using System.Collections.Generic;
 using System.IO;
 using System.Text.Json;
@@ -63,6 +64,7 @@ public class GoogleManager
         CloudLoad = true;
         if (Authenticated && File.Exists(Slot))
         {
+            PlayerPrefs.Entries.Clear();
             foreach (var entry in JsonSerializer.Deserialize<Dictionary<string, string>>(File.ReadAllText(Slot)))
                 PlayerPrefs.Entries[entry.Key] = entry.Value;
             PlayerPrefs.Save();

@@ -40,6 +40,8 @@ namespace UnityEngine
 
         public static string GetString(string key, string defaultValue) => Entries.TryGetValue(key, out string v) ? v : defaultValue;
 
+        internal static void Reload() => loadedFrom = null;
+
         public static bool HasKey(string key) => Entries.ContainsKey(key);
 
         public static void Save()
