@@ -102,7 +102,8 @@ namespace UnityEngine.UI
     {
         public Sprite sprite { get; set; }
         public Color color { get; set; } = Color.white;
-        public float fillAmount { get; set; } = 1f;
+        private float fill = 1f;
+        public float fillAmount { get => fill; set => fill = System.Math.Clamp(value, 0f, 1f); }
     }
 
     public class Text : MonoBehaviour
