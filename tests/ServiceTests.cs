@@ -301,7 +301,8 @@ public class ServiceSavedDataTests : GameTest
     {
         MyObject d = Data;
         Assert.Equal((500, 3, 3, 1, 0, GameMode.Blocks3, ButtonModeIndex.Button), ((int)d.Coin, (int)d.Ticket, d.blockType, d.CharacterNum, d.petNum, d.Mode, d.ButtonMode));
-        Assert.Equal((false, true, 300, false, true, 0f), (d.isMute, d.flagAD, d.ADTime, d.hidden, d.isfirst, (float)d.TotalScore));
+        Assert.Equal((false, true, false, true, 0f), (d.isMute, d.flagAD, d.hidden, d.isfirst, (float)d.TotalScore));
+        Assert.InRange(d.ADTime, 299, 300); // the start counts the whole seconds since Init's date
         Assert.Equal(new[] { 0, 0 }, d.NowVer);
 
         d.Coin = 98765; d.SaveCoin();
