@@ -97,8 +97,8 @@ public static class Host
     /// <summary>Prints the active objects under NAME (or the whole scene), one a line, indented by depth.</summary>
     public static void Show(string name)
     {
-        var roots = name == "" ? Engine.Scene.Where(go => go.transform.parent == null) : Engine.Scene.Where(go => go.name == name).Take(1);
-        if (!roots.Any()) Console.WriteLine("nothing named " + name);
+        var roots = name == "" ? Engine.Scene.Where(go => go.transform.parent == null) : Engine.Scene.Where(go => go.name == name && go.activeInHierarchy).Take(1);
+        if (!roots.Any()) Console.WriteLine(Engine.Scene.Any(go => go.name == name) ? name + " is hidden" : "nothing named " + name);
         foreach (GameObject root in roots.ToList())
             Print(root, 0);
     }

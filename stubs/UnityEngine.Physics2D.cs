@@ -10,9 +10,8 @@ namespace UnityEngine
     {
         public float gravityScale { get; set; } = 1f;
         public Vector2 velocity { get; set; }
-        public float mass { get; set; } = 1f;
 
-        public void AddForce(Vector2 force) => velocity = velocity + force * (Time.FrameTime / mass);
+        public void AddForce(Vector2 force) => velocity = velocity + force * Time.FrameTime;
     }
 
     public class Collider2D : Behaviour
