@@ -47,6 +47,7 @@ namespace UnityEngine
         public static void Save()
         {
             string path = FilePath, temp = path + ".tmp";
+            Directory.CreateDirectory(Path.GetDirectoryName(path));
             File.WriteAllText(temp, JsonSerializer.Serialize(Entries, new JsonSerializerOptions { WriteIndented = true }));
             File.Move(temp, path, true);
         }
