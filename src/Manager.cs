@@ -2758,22 +2758,26 @@ public class Manager : MonoBehaviour
             case "Tile1_Btn":
                 myChar.blockType = 1;
                 Display();
-                TileSelect(); myChar.SaveBlockType();
+                TileSelect();
+                myChar.SaveBlockType();
                 break;
             case "Tile2_Btn":
                 myChar.blockType = 2;
                 Display();
-                TileSelect(); myChar.SaveBlockType();
+                TileSelect();
+                myChar.SaveBlockType();
                 break;
             case "Tile3_Btn":
                 myChar.blockType = 3;
                 Display();
-                TileSelect(); myChar.SaveBlockType();
+                TileSelect();
+                myChar.SaveBlockType();
                 break;
             case "Tile4_Btn":
                 myChar.blockType = 4;
                 Display();
-                TileSelect(); myChar.SaveBlockType();
+                TileSelect();
+                myChar.SaveBlockType();
                 break;
             case "3BlockBtn":
                 // Leaving Fog mode removes any fog left over.
