@@ -20,7 +20,6 @@ namespace CodeStage.AntiCheat.ObscuredTypes
 
         public static implicit operator ObscuredInt(int value) => new ObscuredInt(value);
         public static implicit operator int(ObscuredInt value) => value.hidden ^ value.key;
-        public static ObscuredInt operator ++(ObscuredInt value) => (int)value + 1;
         public override string ToString() => ((int)this).ToString();
     }
 

@@ -42,8 +42,6 @@ namespace UnityEngine
 
         internal static void Reload() => loadedFrom = null;
 
-        public static bool HasKey(string key) => Entries.ContainsKey(key);
-
         public static void Save()
         {
             string path = FilePath, temp = path + ".tmp";
