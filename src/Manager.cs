@@ -2928,6 +2928,7 @@ public class Manager : MonoBehaviour
                 else if (selectType == 8)
                 {
                     SelectPopup.SetActive(false);
+                    flagReview = true;
                     Application.OpenURL("market://details?id=" + "com.Talvefen.Run");
                 }
                 break;

@@ -61,7 +61,7 @@ public class MyObject : MonoBehaviour {
         ModeBestScore = new float[10];
         characterLock = new bool[149];
         // hiddenCharacterLock is declared further down but must be allocated here, before its key
-        // loop and before Init runs Load.
+        // loop and before Awake's Init runs Load.
         hiddenCharacterLock = new bool[50];
         CharacterBestScore = new float[200];
         petLock = new bool[80];
@@ -101,8 +101,6 @@ public class MyObject : MonoBehaviour {
 		{
 			c_Ver.Add("Ver" + i);
 		}
-        // Init must come last because Load indexes every key list filled above.
-        Init();
     }
 
     static MyObject s_MyObject=null;
@@ -133,6 +131,9 @@ public class MyObject : MonoBehaviour {
 		// Keeps the data object alive across scene loads so the accessor does not create
 		// duplicates.
 		DontDestroyOnLoad(this);
+		// Saved data is read here, not in the constructor, where Unity refuses PlayerPrefs; Load
+		// indexes every key list that the constructor filled.
+		Init();
 
 	}
 	void Start () {

@@ -1,5 +1,6 @@
 // Stand-in for Unity's PlayerPrefs and Social (UnityEngine, UnityEngine.SocialPlatforms). PlayerPrefs
-// is kept in prefs.json under Application.persistentDataPath and written on every change. Social is a
+// is kept in prefs.json under Application.persistentDataPath and written on every change; as in Unity,
+// a component's constructor may not use it. Social is a
 // local sign-in stand-in, no real service: the account comes from the GAME_ACCOUNT setting ("id:name").
 using System;
 using System.Collections.Generic;
@@ -22,6 +23,7 @@ namespace UnityEngine
         {
             get
             {
+                if (Engine.constructing) throw new InvalidOperationException("PlayerPrefs is not allowed to be called from a MonoBehaviour constructor; call it in Awake or Start.");
                 string path = FilePath;
                 if (path != loadedFrom)
                 {
