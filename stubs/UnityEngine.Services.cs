@@ -1,7 +1,7 @@
 // Stand-in for Unity's PlayerPrefs and Social (UnityEngine, UnityEngine.SocialPlatforms). PlayerPrefs
 // is kept in prefs.json under Application.persistentDataPath and written on every change; as in Unity,
-// a component's constructor may not use it. Social is a
-// local sign-in stand-in, no real service: the account comes from the GAME_ACCOUNT setting ("id:name").
+// a component's constructor may not use it. Social is a local sign-in stand-in, no real service: the
+// account comes from the GAME_ACCOUNT setting ("id:name").
 using System;
 using System.Collections.Generic;
 using System.IO;
