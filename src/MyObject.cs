@@ -219,8 +219,7 @@ public class MyObject : MonoBehaviour {
 		SecurityPlayerPrefs.SetInt (c_PlatformLogin, isPlatformLogin);
 	}
 	public int LoadPlatformLogin(){
-		int _Login = SecurityPlayerPrefs.GetInt (c_PlatformLogin, isPlatformLogin);
-		return _Login;
+		return SecurityPlayerPrefs.GetInt (c_PlatformLogin, isPlatformLogin);
 	}
 
 
@@ -229,8 +228,7 @@ public class MyObject : MonoBehaviour {
 		SecurityPlayerPrefs.SetBool (c_Review, Review);
 	}
 	public bool LoadReview(){
-		bool _Review = SecurityPlayerPrefs.GetBool (c_Review, Review);
-		return _Review;
+		return SecurityPlayerPrefs.GetBool (c_Review, Review);
 	}
 	
 
@@ -239,8 +237,7 @@ public class MyObject : MonoBehaviour {
 		SecurityPlayerPrefs.SetBool (c_isFirst, isfirst);
 	}
 	public bool LoadIsFirst(){
-		bool _first =SecurityPlayerPrefs.GetBool (c_isFirst, isfirst);
-		return _first;
+		return SecurityPlayerPrefs.GetBool (c_isFirst, isfirst);
 	}
 
 	//トータルスコア情報の取得と保存
@@ -249,8 +246,7 @@ public class MyObject : MonoBehaviour {
 	}
 	
 	public float LoadTotalScore(){
-		float _TotalScore = SecurityPlayerPrefs.GetFloat (c_TotalScore, TotalScore);
-		return _TotalScore;
+		return SecurityPlayerPrefs.GetFloat (c_TotalScore, TotalScore);
 	}
 
 	//ブロックの色情報の保存と取得
@@ -259,8 +255,7 @@ public class MyObject : MonoBehaviour {
 	}
 
 	public int LoadBlockType(){
-		int _BlockType = SecurityPlayerPrefs.GetInt (c_BlockType, blockType);
-		return _BlockType;
+		return SecurityPlayerPrefs.GetInt (c_BlockType, blockType);
 	}
 
 	//キャラクター情報の保存と取得
@@ -270,8 +265,7 @@ public class MyObject : MonoBehaviour {
 
 	//キャラクター情報取得
 	public int LoadCharacterNum(){
-		int _CharacterNum = SecurityPlayerPrefs.GetInt (c_CharacterNum, CharacterNum);
-		return _CharacterNum;
+		return SecurityPlayerPrefs.GetInt (c_CharacterNum, CharacterNum);
 	}
 
 	//コイン取得
@@ -280,8 +274,7 @@ public class MyObject : MonoBehaviour {
 	}
 
 	public int LoadCoin(){
-		int _Coin = SecurityPlayerPrefs.GetInt (c_SaveCoin, Coin);
-		return _Coin;
+		return SecurityPlayerPrefs.GetInt (c_SaveCoin, Coin);
 	}
 
     //チケット
@@ -292,8 +285,7 @@ public class MyObject : MonoBehaviour {
 
     public int LoadTicket()
     {
-        int _ticket = SecurityPlayerPrefs.GetInt(c_Ticket, Ticket);
-        return _ticket;
+        return SecurityPlayerPrefs.GetInt(c_Ticket, Ticket);
     }
 
 	//Pet取得
@@ -302,8 +294,7 @@ public class MyObject : MonoBehaviour {
 	}
 
 	public int LoadPetNum(){
-		int _petNum = SecurityPlayerPrefs.GetInt (c_PetNum, petNum);
-		return _petNum;
+		return SecurityPlayerPrefs.GetInt (c_PetNum, petNum);
 	}
 	
     //BGM情報の取得と保存
@@ -312,8 +303,7 @@ public class MyObject : MonoBehaviour {
 	}
 
 	public bool LoadMute(){
-		bool _isMute = SecurityPlayerPrefs.GetBool (c_IsMute, isMute);
-		return _isMute;
+		return SecurityPlayerPrefs.GetBool (c_IsMute, isMute);
 	}
 
     //ハイスコア情報の保存
@@ -350,8 +340,7 @@ public class MyObject : MonoBehaviour {
 	}
 
 	public int LoadButton(){
-		int _ButtonMode = SecurityPlayerPrefs.GetInt (c_Button, (int)ButtonMode);
-		return _ButtonMode;
+		return SecurityPlayerPrefs.GetInt (c_Button, (int)ButtonMode);
 	}
 
 	//選んであるモード
@@ -360,8 +349,7 @@ public class MyObject : MonoBehaviour {
 	}
 	
 	public int LoadMode(){
-		int _mode = SecurityPlayerPrefs.GetInt (c_Mode, (int)Mode);
-		return _mode;
+		return SecurityPlayerPrefs.GetInt (c_Mode, (int)Mode);
 	}
 
     private string c_hidden = "Hidden";
@@ -451,8 +439,7 @@ public class MyObject : MonoBehaviour {
 	}
 	
 	public int LoadADTime(){
-		int _time = SecurityPlayerPrefs.GetInt (c_ADTime, ADTime);
-		return _time;
+		return SecurityPlayerPrefs.GetInt (c_ADTime, ADTime);
 	}
 	//広告を見た場合のフラグを保存。
 	public void SaveFlagAD(){
@@ -461,15 +448,13 @@ public class MyObject : MonoBehaviour {
 	}
 	
 	public bool LoadFlagAD(){
-		bool flag = SecurityPlayerPrefs.GetBool (c_flagAD, flagAD);
-		return flag;
+		return SecurityPlayerPrefs.GetBool (c_flagAD, flagAD);
 	}
 	public void SaveNowDate(){
 		SecurityPlayerPrefs.SetString (c_NowDate, NowDate);
 	}
 	public string LoadNowDate(){
-		string _NowDate = SecurityPlayerPrefs.GetString (c_NowDate, NowDate);
-		return _NowDate;
+		return SecurityPlayerPrefs.GetString (c_NowDate, NowDate);
 	}
 
 	public void SaveHidden(){
@@ -477,8 +462,7 @@ public class MyObject : MonoBehaviour {
 	}
 	
 	public bool LoadHidden(){
-		bool _hidden = SecurityPlayerPrefs.GetBool(c_hidden, hidden);
-		return _hidden;
+		return SecurityPlayerPrefs.GetBool(c_hidden, hidden);
 	}
 	
 	//Version
@@ -492,8 +476,7 @@ public class MyObject : MonoBehaviour {
 	}
 	
 	public int LoadVersion(int num){
-		int _Ver = SecurityPlayerPrefs.GetInt(c_Ver[num],NowVer[num]);
-		return _Ver;
+		return SecurityPlayerPrefs.GetInt(c_Ver[num],NowVer[num]);
 	}
 
 
