@@ -42,7 +42,7 @@ public class MyObject : MonoBehaviour {
 	private string c_TotalScore = "TotalScore";
 	private string c_SaveCoin="Coin";
 	private string c_SaveMaxCombo="MaxCombo";
-	private string c_SaveMaxScroe="MaxScore";
+	private string c_SaveMaxScore="MaxScore";
 	private string c_IsMute = "IsMute";
 	private string c_Button = "Button";
 	private string c_Mode = "Mode";
@@ -96,8 +96,8 @@ public class MyObject : MonoBehaviour {
         {
             c_PetLock.Add("PetLock" + (i + 1));
         }
-		// Version keys are zero-based ("Ver0", "Ver0"+1 as "Ver1"), unlike the other lists.
-		for(int i = 0; i < 2; i++)
+		// Version keys are zero-based ("Ver0", "Ver1"), unlike the other lists.
+		for(int i = 0; i < NowVer.Length; i++)
 		{
 			c_Ver.Add("Ver" + i);
 		}
@@ -182,7 +182,7 @@ public class MyObject : MonoBehaviour {
         ADTime = LoadADTime();
         NowDate = LoadNowDate();
         hidden = LoadHidden();
-		for(int i = 0; i < 2; i++)
+		for(int i = 0; i < NowVer.Length; i++)
 		{
 			NowVer[i] = LoadVersion(i);
 		}
@@ -469,7 +469,7 @@ public class MyObject : MonoBehaviour {
 	public void SaveVersion(){
 		// Saves NowVer, not CurrentVer; callers must copy the version into NowVer first for a new
 		// one to persist.
-		for(int i = 0; i < 2; i++)
+		for(int i = 0; i < NowVer.Length; i++)
 		{
 			SecurityPlayerPrefs.SetInt(c_Ver[i],NowVer[i]);
 		}
