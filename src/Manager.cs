@@ -1155,7 +1155,7 @@ public class Manager : MonoBehaviour
             // counting starts at 1.
             blockCount++;
             // The lifetime total stops growing at 10,000,000 and is saved on every jump.
-            if ((float)myChar.TotalScore < 1e+7)
+            if (myChar.TotalScore < 1e+7)
             {
                 myChar.TotalScore++;
                 myChar.SaveTotalScore();
@@ -1442,8 +1442,8 @@ public class Manager : MonoBehaviour
         }
 
         // startNum is the colour to match for the whole round and is drawn from 0 to 2.
-        startNum = UnityEngine.Random.Range(0, 3);
-        colorNum = UnityEngine.Random.Range(0, 5);
+        startNum = Random.Range(0, 3);
+        colorNum = Random.Range(0, 5);
         Combo = 0;
         blockCount = 1;
         MaxCombo = 0;
@@ -1695,7 +1695,7 @@ public class Manager : MonoBehaviour
             ScorePanel.SetActive(false);
             SetPanel.SetActive(false);
         }
-        else if ((float)myChar.TotalScore >= _count)
+        else if (myChar.TotalScore >= _count)
         {
             myChar.hiddenCharacterLock[_num - 1] = true;
             myChar.SaveHiddenCharacterLock(_num - 1);
@@ -1991,8 +1991,8 @@ public class Manager : MonoBehaviour
                 HiddenCharcostPanel[i].SetActive(true);
                 // The gauge text stops at the goal, and the fill is the share reached. For
                 // example, a total of 3000 against 5000 shows 3000 at 0.6 fill.
-                HiddenGaugeText[i].text = (float)myChar.TotalScore < hiddenGoal[i] ? myChar.TotalScore.ToString() : hiddenGoal[i].ToString();
-                HiddenGaugeImage[i].fillAmount = (float)myChar.TotalScore / hiddenGoal[i];
+                HiddenGaugeText[i].text = myChar.TotalScore < hiddenGoal[i] ? myChar.TotalScore.ToString() : hiddenGoal[i].ToString();
+                HiddenGaugeImage[i].fillAmount = myChar.TotalScore / hiddenGoal[i];
             }
         }
     }
@@ -2305,7 +2305,7 @@ public class Manager : MonoBehaviour
     /// </summary>
     public void EndAd()
     {
-        int get = UnityEngine.Random.Range(0, 20);
+        int get = Random.Range(0, 20);
         if (get == 1)
         {
             myChar.Ticket += 1;
@@ -2314,7 +2314,7 @@ public class Manager : MonoBehaviour
         }
         else
         {
-            int num = UnityEngine.Random.Range(70, 170);
+            int num = Random.Range(70, 170);
             myChar.Coin += num;
             myChar.SaveCoin();
             OnPopup("코인 " + num + " 획득", -1, false, false);
@@ -2362,7 +2362,7 @@ public class Manager : MonoBehaviour
     /// </summary>
     public void SetADTime(System.DateTime _TimeNow)
     {
-        UnityEngine.Debug.Log("SetADTime");
+        Debug.Log("SetADTime");
         myChar.ADTime = myChar.LoadADTime();
         myChar.NowDate = myChar.LoadNowDate();
         System.TimeSpan term = _TimeNow - System.DateTime.Parse(myChar.NowDate);
@@ -2469,9 +2469,9 @@ public class Manager : MonoBehaviour
 
                 // The target colour is drawn before TestInit, because CoinGen and the start block
                 // colour both read startNum.
-                startNum = UnityEngine.Random.Range(0, 3);
+                startNum = Random.Range(0, 3);
                 //기본 색 입력
-                colorNum = UnityEngine.Random.Range(0, 5);
+                colorNum = Random.Range(0, 5);
 
                 TestInit();
 
