@@ -2305,8 +2305,7 @@ public class Manager : MonoBehaviour
     /// </summary>
     public void EndAd()
     {
-        int get = Random.Range(0, 20);
-        if (get == 1)
+        if (Random.Range(0, 20) == 1)
         {
             myChar.Ticket += 1;
             myChar.SaveTicket();
@@ -2369,16 +2368,16 @@ public class Manager : MonoBehaviour
 
         if (myChar.ADTime > 0)
         {
-            int flag = myChar.ADTime - (int)term.TotalSeconds;
-            if (flag > 0)
+            int remaining = myChar.ADTime - (int)term.TotalSeconds;
+            if (remaining > 0)
             {
-                if (flag > 300)
+                if (remaining > 300)
                 {
                     myChar.ADTime = 300;
                 }
                 else
                 {
-                    myChar.ADTime = flag;
+                    myChar.ADTime = remaining;
                 }
             }
             else
