@@ -154,7 +154,7 @@ public class Manager : MonoBehaviour
     private int petlength;
 
     private GameObject Check;
-    private GameObject[] InvisulBlock;
+    private GameObject[] InvisualBlock;
     private bool temprestart;
     private GameObject hiddenPrefab;
     private int[] hiddenGoal = { 5000, 10000, 7000 };
@@ -584,7 +584,7 @@ public class Manager : MonoBehaviour
         CharacterBestScoreText.text = myChar.CharacterBestScore[myChar.CharacterNum - 1].ToString();
     }
 
-    void PetDisPlay()
+    void PetDisplay()
     {
 
     }
@@ -764,58 +764,58 @@ public class Manager : MonoBehaviour
     /// </summary>
     void Invisual()
     {
-        InvisulBlock = GameObject.FindGameObjectsWithTag("Blocks");
+        InvisualBlock = GameObject.FindGameObjectsWithTag("Blocks");
 
-        for (int i = 0; i < InvisulBlock.Length; i++)
+        for (int i = 0; i < InvisualBlock.Length; i++)
         {
-            if (InvisulBlock[i].GetComponent<Blocks>() != null)
+            if (InvisualBlock[i].GetComponent<Blocks>() != null)
             {
                 // BlockNum is an int and blockCount is a float; the comparison is numeric.
-                if (InvisulBlock[i].GetComponent<Blocks>().BlockNum == blockCount + 2)
+                if (InvisualBlock[i].GetComponent<Blocks>().BlockNum == blockCount + 2)
                 {
-                    Color color = InvisulBlock[i].transform.FindChild("top").GetComponent<SpriteRenderer>().color;
+                    Color color = InvisualBlock[i].transform.FindChild("top").GetComponent<SpriteRenderer>().color;
                     color.a = 0.5f;
-                    InvisulBlock[i].transform.FindChild("top").GetComponent<SpriteRenderer>().color = color;
+                    InvisualBlock[i].transform.FindChild("top").GetComponent<SpriteRenderer>().color = color;
 
-                    color = InvisulBlock[i].transform.FindChild("middle").GetComponent<SpriteRenderer>().color;
+                    color = InvisualBlock[i].transform.FindChild("middle").GetComponent<SpriteRenderer>().color;
                     color.a = 0.5f;
-                    InvisulBlock[i].transform.FindChild("middle").GetComponent<SpriteRenderer>().color = color;
+                    InvisualBlock[i].transform.FindChild("middle").GetComponent<SpriteRenderer>().color = color;
 
-                    color = InvisulBlock[i].transform.FindChild("bottom").GetComponent<SpriteRenderer>().color;
+                    color = InvisualBlock[i].transform.FindChild("bottom").GetComponent<SpriteRenderer>().color;
                     color.a = 0.5f;
-                    InvisulBlock[i].transform.FindChild("bottom").GetComponent<SpriteRenderer>().color = color;
+                    InvisualBlock[i].transform.FindChild("bottom").GetComponent<SpriteRenderer>().color = color;
                 }
 
                 if (blockCount == 1)
                 {
-                    if (InvisulBlock[i].GetComponent<Blocks>().BlockNum == blockCount + 1)
+                    if (InvisualBlock[i].GetComponent<Blocks>().BlockNum == blockCount + 1)
                     {
-                        Color color = InvisulBlock[i].transform.FindChild("top").GetComponent<SpriteRenderer>().color;
+                        Color color = InvisualBlock[i].transform.FindChild("top").GetComponent<SpriteRenderer>().color;
                         color.a = 0.5f;
-                        InvisulBlock[i].transform.FindChild("top").GetComponent<SpriteRenderer>().color = color;
+                        InvisualBlock[i].transform.FindChild("top").GetComponent<SpriteRenderer>().color = color;
 
-                        color = InvisulBlock[i].transform.FindChild("middle").GetComponent<SpriteRenderer>().color;
+                        color = InvisualBlock[i].transform.FindChild("middle").GetComponent<SpriteRenderer>().color;
                         color.a = 0.5f;
-                        InvisulBlock[i].transform.FindChild("middle").GetComponent<SpriteRenderer>().color = color;
+                        InvisualBlock[i].transform.FindChild("middle").GetComponent<SpriteRenderer>().color = color;
 
-                        color = InvisulBlock[i].transform.FindChild("bottom").GetComponent<SpriteRenderer>().color;
+                        color = InvisualBlock[i].transform.FindChild("bottom").GetComponent<SpriteRenderer>().color;
                         color.a = 0.5f;
-                        InvisulBlock[i].transform.FindChild("bottom").GetComponent<SpriteRenderer>().color = color;
+                        InvisualBlock[i].transform.FindChild("bottom").GetComponent<SpriteRenderer>().color = color;
                     }
                 }
-                else if (InvisulBlock[i].GetComponent<Blocks>().BlockNum == blockCount || InvisulBlock[i].GetComponent<Blocks>().BlockNum == blockCount + 1)
+                else if (InvisualBlock[i].GetComponent<Blocks>().BlockNum == blockCount || InvisualBlock[i].GetComponent<Blocks>().BlockNum == blockCount + 1)
                 {
-                    Color color = InvisulBlock[i].transform.FindChild("top").GetComponent<SpriteRenderer>().color;
+                    Color color = InvisualBlock[i].transform.FindChild("top").GetComponent<SpriteRenderer>().color;
                     color.a = 0f;
-                    InvisulBlock[i].transform.FindChild("top").GetComponent<SpriteRenderer>().color = color;
+                    InvisualBlock[i].transform.FindChild("top").GetComponent<SpriteRenderer>().color = color;
 
-                    color = InvisulBlock[i].transform.FindChild("middle").GetComponent<SpriteRenderer>().color;
+                    color = InvisualBlock[i].transform.FindChild("middle").GetComponent<SpriteRenderer>().color;
                     color.a = 0f;
-                    InvisulBlock[i].transform.FindChild("middle").GetComponent<SpriteRenderer>().color = color;
+                    InvisualBlock[i].transform.FindChild("middle").GetComponent<SpriteRenderer>().color = color;
 
-                    color = InvisulBlock[i].transform.FindChild("bottom").GetComponent<SpriteRenderer>().color;
+                    color = InvisualBlock[i].transform.FindChild("bottom").GetComponent<SpriteRenderer>().color;
                     color.a = 0f;
-                    InvisulBlock[i].transform.FindChild("bottom").GetComponent<SpriteRenderer>().color = color;
+                    InvisualBlock[i].transform.FindChild("bottom").GetComponent<SpriteRenderer>().color = color;
                 }
             }
         }
