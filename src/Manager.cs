@@ -3059,13 +3059,13 @@ public class Manager : MonoBehaviour
                 break;
 
             case "HiddenChar1_Btn":
-                HiddenCharacterSelect(1, 5000);
+                HiddenCharacterSelect(1, hiddenGoal[0]);
                 break;
             case "HiddenChar2_Btn":
-                HiddenCharacterSelect(2, 10000);
+                HiddenCharacterSelect(2, hiddenGoal[1]);
                 break;
             case "HiddenChar3_Btn":
-                HiddenCharacterSelect(3, 7000);
+                HiddenCharacterSelect(3, hiddenGoal[2]);
                 break;
             case "Question1_Btn":
                 OnPopup("총점 5000점 달성", -1, false, false);
