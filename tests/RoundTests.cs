@@ -2,7 +2,7 @@ using System.Linq;
 using UnityEngine;
 using Xunit;
 
-/// <summary>Issue 3: a round of play, driven through the host's own scene.</summary>
+/// <summary>A round of play, driven through the host's own scene.</summary>
 public class RoundTests : GameTest
 {
     // The three target colours as `show` prints them.
