@@ -49,10 +49,9 @@ namespace UnityEngine
         internal static void Step(float dt)
         {
             if (dt <= 0) return;
-            List<BoxCollider2D> colliders = Engine.Scene.Where(go => go.activeInHierarchy)
-                .SelectMany(go => go.components.OfType<BoxCollider2D>()).Where(c => c.enabled).ToList();
+            List<BoxCollider2D> colliders = Engine.ActiveComponents<BoxCollider2D>().Where(c => c.enabled).ToList();
             var now = new HashSet<(BoxCollider2D, BoxCollider2D)>();
-            foreach (Rigidbody2D body in Engine.Scene.Where(go => go.activeInHierarchy).SelectMany(go => go.components.OfType<Rigidbody2D>()).ToList())
+            foreach (Rigidbody2D body in Engine.ActiveComponents<Rigidbody2D>())
             {
                 if (body.destroyed) continue;
                 body.velocity = body.velocity + new Vector2(0, Gravity * body.gravityScale * dt);
