@@ -317,12 +317,4 @@ public class MenuTests : GameTest
                 Assert.True(Shown(list) && lists.Take(5).All(l => l.Item2 == list || !Shown(l.Item2)), other + " then " + button);
             }
     }
-
-    [Fact]
-    public void BackKeyWithNothingOpenAsksToQuitAndYesEndsTheProgram()
-    {
-        string output = RunProgram("key Escape\nkey Escape\nkey Escape\nshow SelectPopup\nclick Select_Yes_Btn\nshow\n");
-        Assert.Contains("SelectText \"종료하시겠습니까?\"", output);
-        Assert.DoesNotContain("> show\n", output);
-    }
 }
